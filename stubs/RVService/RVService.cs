@@ -1,5 +1,4 @@
-// Stand-in for the RemoteRV service, which can't be had here. The operator types
-// <status> <operator name> on its console for ClientInputStatus.
+// Stand-in for the RemoteRV service, which can't be had here.
 
 #region Using Directives
 
@@ -19,21 +18,19 @@ namespace RVService
     public class RemoteRVService
     {
         private readonly HttpListener _listener = new HttpListener();
-        private readonly ConcurrentDictionary<string, string> _dicLastReceived = new ConcurrentDictionary<string, string>();
-        private readonly int _iPort;
+        private readonly ConcurrentDictionary<string, string> _dicReceived = new ConcurrentDictionary<string, string>();
         private object _objInput = new { Status = 0, OperatorName = "" };
 
         public RemoteRVService(int iPort)
         {
-            _iPort = iPort;
             _listener.Prefixes.Add("http://127.0.0.1:" + iPort + "/");
             _listener.Start();
             Task.Run(Serve);
         }
 
-        public string LastReceived(string strRoute)
+        public string Received(string strRoute)
         {
-            return _dicLastReceived.TryGetValue(strRoute, out string strJson) ? strJson : null;
+            return _dicReceived.TryGetValue(strRoute, out string strJson) ? strJson : null;
         }
 
         public void Input(string strLine)
@@ -59,16 +56,13 @@ namespace RVService
                     case "POST UpdateUIStatus":
                         string strJson = new StreamReader(objRequest.InputStream).ReadToEnd();
                         Console.WriteLine(strRoute + ": " + strJson);
-                        _dicLastReceived[strRoute] = strJson;
+                        _dicReceived[strRoute] = Received(strRoute) + strJson;
                         break;
                     case "GET TestPort":
-                        strReply = "Hello " + objRequest.QueryString["name"] + ", RemoteRV service on port " + _iPort;
+                        strReply = "Hello " + objRequest.QueryString["name"];
                         break;
                     case "GET ClientInputStatus":
                         strReply = JsonSerializer.Serialize(_objInput);
-                        break;
-                    default:
-                        objContext.Response.StatusCode = 404;
                         break;
                 }
                 objContext.Response.OutputStream.Write(Encoding.UTF8.GetBytes(strReply));
@@ -79,7 +73,6 @@ namespace RVService
         private static void Main(string[] args)
         {
             RemoteRVService objService = new RemoteRVService(args.Length > 0 ? int.Parse(args[0]) : 8090);
-            Console.WriteLine("RemoteRV service stand-in on port " + objService._iPort);
             string strLine;
             while ((strLine = Console.ReadLine()) != null)
             {

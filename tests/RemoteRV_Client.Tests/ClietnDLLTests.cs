@@ -29,8 +29,10 @@ namespace RemoteRV_Client.Tests
         [Fact]
         public void UpdateUIRVData_SendsThePCBResult()
         {
-            int iResult = new ClietnDLL().UpdateUIRVData("JOB-A", "V2", 2, new DateTime(2026, 12, 11, 8, 30, 5), 7, "BC-0001", 1, "Bridge",
+            ClietnDLL objClient = new ClietnDLL();
+            int iResult = objClient.UpdateUIRVData("JOB-A", "V2", 2, new DateTime(2026, 12, 11, 8, 30, 5), 7, "BC-0001", 1, "Bridge",
                 4, 120, 1, 2, 3, 118, 5, out string strMsg);
+            objClient.UpdateUIRVData("JOB-B", "V1", 1, DateTime.Now, 8, "BC-0002", 0, "", 1, 1, 0, 0, 1, 1, 0, out _);
 
             Assert.Equal(-1, iResult);
             Assert.Equal("", strMsg);
@@ -45,8 +47,8 @@ namespace RemoteRV_Client.Tests
             ClietnDLL objClient = new ClietnDLL();
 
             Assert.Equal(-1, objClient.UpdateUIStatus(3, 4, out string strMsg));
-            AssertReceived("UpdateUIStatus", "\"LaneStatus\":{\"1\":3,\"2\":4}}");
             Assert.Equal(-1, objClient.UpdateUIStatus(5, out strMsg));
+            AssertReceived("UpdateUIStatus", "\"LaneStatus\":{\"1\":3,\"2\":4}}");
             AssertReceived("UpdateUIStatus", "\"LaneStatus\":{\"1\":5,\"2\":-1}}");
         }
 
@@ -85,11 +87,11 @@ namespace RemoteRV_Client.Tests
 
         private static void AssertReceived(string strRoute, string strExpected)
         {
-            for (int i = 0; i < 50 && !(_service.LastReceived(strRoute) ?? "").EndsWith(strExpected); i++)
+            for (int i = 0; i < 50 && !(_service.Received(strRoute) ?? "").Contains(strExpected); i++)
             {
                 Thread.Sleep(100);
             }
-            Assert.EndsWith(strExpected, _service.LastReceived(strRoute));
+            Assert.Contains(strExpected, _service.Received(strRoute));
         }
 
         private static int FreePort()

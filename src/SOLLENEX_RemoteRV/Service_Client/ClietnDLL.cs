@@ -65,9 +65,11 @@ namespace RemoteRV_Client
                     _uiDataDetail.NGBufferCount = iNGBufferCount;
 
                     Public.RCDLL_log.WriteInfo("HPUpdateUIRVData :" + dbHelper.SerializeObject2Json<UIDataDetail>(_uiDataDetail));
+                    UIDataDetail objUIDataDetail = _uiDataDetail;
+                    _uiDataDetail = null;
                     System.Threading.Tasks.Task.Factory.StartNew(() =>
                                 {
-                                    dbHelper.HPUpdateUIRVData(_uiDataDetail);
+                                    dbHelper.HPUpdateUIRVData(objUIDataDetail);
                                     Public.RCDLL_log.WriteInfo("Finish HPUpdateUIRVData :" + dtPCBStartTime.ToString(Public.RS_Format_DateTime));
                                 });
                 }
@@ -115,9 +117,11 @@ namespace RemoteRV_Client
                     }
 
                     Public.RCDLL_log.WriteInfo("HPUpdateUIStaus :" + dbHelper.SerializeObject2Json<UIStatusData>(_uiStatusData));
+                    UIStatusData objUIStatusData = _uiStatusData;
+                    _uiStatusData = null;
                     System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
-                            dbHelper.HPUpdateUIStaus(_uiStatusData);
+                            dbHelper.HPUpdateUIStaus(objUIStatusData);
                             Public.RCDLL_log.WriteInfo("Finish HPUpdateUIStaus :" + iLane1Status + "," + iLane2Status);
                     });
                 }
@@ -166,9 +170,11 @@ namespace RemoteRV_Client
                     }
 
                     Public.RCDLL_log.WriteInfo("HPUpdateUIStaus :" + dbHelper.SerializeObject2Json<UIStatusData>(_uiStatusData));
+                    UIStatusData objUIStatusData = _uiStatusData;
+                    _uiStatusData = null;
                     System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
-                        dbHelper.HPUpdateUIStaus(_uiStatusData);
+                        dbHelper.HPUpdateUIStaus(objUIStatusData);
                         Public.RCDLL_log.WriteInfo("Finish HPUpdateUIStaus :" + iLane1Status + "," + -1);
                     });
                 }
