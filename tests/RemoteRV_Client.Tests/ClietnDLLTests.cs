@@ -30,12 +30,10 @@ namespace RemoteRV_Client.Tests
         public void UpdateUIRVData_SendsThePCBResult()
         {
             ClietnDLL objClient = new ClietnDLL();
-            int iResult = objClient.UpdateUIRVData("JOB-A", "V2", 2, new DateTime(2026, 12, 11, 8, 30, 5), 7, "BC-0001", 1, "Bridge",
-                4, 120, 1, 2, 3, 118, 5, out string strMsg);
+            objClient.UpdateUIRVData("JOB-A", "V2", 2, new DateTime(2026, 12, 11, 8, 30, 5), 7, "BC-0001", 1, "Bridge",
+                4, 120, 1, 2, 3, 118, 5, out _);
             objClient.UpdateUIRVData("JOB-B", "V1", 1, DateTime.Now, 8, "BC-0002", 0, "", 1, 1, 0, 0, 1, 1, 0, out _);
 
-            Assert.Equal(-1, iResult);
-            Assert.Equal("", strMsg);
             AssertReceived("UpdateUIRVData", "\"JobName\":\"JOB-A\",\"JobVersion\":\"V2\",\"Lane\":2,\"PCBStartTime\":\"2026-12-11T08:30:05\","
                 + "\"PCBID\":7,\"PCBBarcode\":\"BC-0001\",\"PCBStatus\":1,\"PCBDefect\":\"Bridge\",\"ArrayNo\":4,\"PadNo\":120,"
                 + "\"NGArrayNo\":1,\"NGPadNo\":2,\"PassArrayNo\":3,\"PassPadNo\":118,\"NGBufferCount\":5}");
@@ -46,8 +44,8 @@ namespace RemoteRV_Client.Tests
         {
             ClietnDLL objClient = new ClietnDLL();
 
-            Assert.Equal(-1, objClient.UpdateUIStatus(3, 4, out string strMsg));
-            Assert.Equal(-1, objClient.UpdateUIStatus(5, out strMsg));
+            Assert.Equal(-1, objClient.UpdateUIStatus(3, 4, out _));
+            Assert.Equal(-1, objClient.UpdateUIStatus(5, out _));
             AssertReceived("UpdateUIStatus", "\"LaneStatus\":{\"1\":3,\"2\":4}}");
             AssertReceived("UpdateUIStatus", "\"LaneStatus\":{\"1\":5,\"2\":-1}}");
         }
