@@ -8,6 +8,7 @@ using System.Threading;
 
 using Xunit;
 
+using Common;
 using RemoteRV_Client;
 using RVService;
 
@@ -53,7 +54,7 @@ namespace RemoteRV_Client.Tests
         [Fact]
         public void TestPort_ReturnsTheServiceReply()
         {
-            Assert.Equal(0, new ClietnDLL().TestPort("SPI 01", out string strMsg));
+            Assert.Equal((int)ExceptionEnum.Success, new ClietnDLL().TestPort("SPI 01", out string strMsg));
             Assert.Contains("SPI 01", strMsg);
         }
 
@@ -72,15 +73,15 @@ namespace RemoteRV_Client.Tests
             File.Delete(_strSettingPath);
             ClietnDLL objClient = new ClietnDLL();
 
-            Assert.Equal(1, objClient.UpdateUIRVData("JOB-A", "V2", 1, DateTime.Now, 1, "BC", 1, "", 0, 0, 0, 0, 0, 0, 0, out string strMsg));
-            Assert.Equal(1, objClient.UpdateUIStatus(1, 2, out strMsg));
-            Assert.Equal(1, objClient.UpdateUIStatus(1, out strMsg));
-            Assert.Equal(1, objClient.TestPort("SPI-01", out strMsg));
+            Assert.Equal((int)ExceptionEnum.Error, objClient.UpdateUIRVData("JOB-A", "V2", 1, DateTime.Now, 1, "BC", 1, "", 0, 0, 0, 0, 0, 0, 0, out string strMsg));
+            Assert.Equal((int)ExceptionEnum.Error, objClient.UpdateUIStatus(1, 2, out strMsg));
+            Assert.Equal((int)ExceptionEnum.Error, objClient.UpdateUIStatus(1, out strMsg));
+            Assert.Equal((int)ExceptionEnum.Error, objClient.TestPort("SPI-01", out strMsg));
             Assert.Contains("RVClientSetting.json", strMsg);
             Assert.Contains("RVClientSetting.json", Assert.Throws<Exception>(() => objClient.GetClientInputStatus(out _)).Message);
 
             WriteSetting(FreePort());
-            Assert.Equal(1, objClient.TestPort("SPI-01", out strMsg));
+            Assert.Equal((int)ExceptionEnum.Error, objClient.TestPort("SPI-01", out strMsg));
         }
 
         private static void AssertReceived(string strRoute, string strExpected)
